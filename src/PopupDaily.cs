@@ -2,10 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Extension;
-using Stores;
-using Toast;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>

@@ -2,10 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Extension;
-using Stores;
-using Toast;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 
@@ -146,7 +142,7 @@ public class PopupGameResult : UIPage
         Info.save.nGold += nGold;
         Info.save.nExp += nExp;
         Info.save.nTraitExp += nTPExp;
-        Info.AddDailyProgress(CC.Daily.eGold, nGold, CC.Operation.eMax);
+        Info.AddDailyProgress(CC.Daily.eGetGold, nGold, CC.Operation.eMax);
         Info.AddDailyProgress(CC.Daily.eScore, nScore, CC.Operation.eMax);
 
         imgNew.gameObject.SetActive(Info.save.nMaxScore < nScore);

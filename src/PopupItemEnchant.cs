@@ -4,10 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Toast;
 using System.Linq;
-using UnityEngine.Purchasing;
-using Stores;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
@@ -180,7 +177,7 @@ public class PopupItemEnchant : UIPage
         if (bSucc == true)
         {
             pData.nItemEnchant++;
-            Info.AddDailyProgress(CC.Daily.eUpgItem, 1, CC.Operation.eAdd);
+            Info.AddDailyProgress(CC.Daily.eUpgEquip, 1, CC.Operation.eAdd);
         }
         else
         {

@@ -1,10 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Extension;
-using Stores;
-using Toast;
 
 /// <summary>
 /// Level-up popup; each claim pays one level's reward and then checks for further pending
