@@ -178,15 +178,31 @@ namespace UnityEngine
             Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(strType)).FirstOrDefault(t => t != null)
                 ?? throw new Exception("view " + goPrefab.name + ": no type " + strType);
             var dictLen = new Dictionary<string, int>();
+            var dictIn = new Dictionary<string, string>();
             foreach (string s in arrLine.Skip(1))
             {
+                // "field N" gives an array's length; "field [N] in other" puts the field's holder (each
+                // element's, by index) inside the object of another field of the root.
                 string[] arrPart = s.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-                dictLen[arrPart[0]] = int.Parse(arrPart[1], CultureInfo.InvariantCulture);
+                if (arrPart[1] != "in") dictLen[arrPart[0]] = int.Parse(arrPart[1], CultureInfo.InvariantCulture);
+                if (arrPart[^2] == "in") dictIn[arrPart[0]] = arrPart[^1];
             }
             var go = new GameObject(goPrefab.name);
             go.bActive = false;
             go.transform.SetParent(parent);
-            Fill(go.AddComponent(type), "", 0, dictLen);
+            Component root = go.AddComponent(type);
+            Fill(root, "", 0, dictLen);
+            foreach (var pair in dictIn)
+            {
+                object child = type.GetField(pair.Key).GetValue(root), into = type.GetField(pair.Value).GetValue(root);
+                Array arrChild = child as Array ?? new[] { child }, arrInto = into as Array ?? new[] { into };
+                for (int i = 0; i < arrChild.Length; i++)
+                {
+                    object o = arrInto.GetValue(Math.Min(i, arrInto.Length - 1));
+                    Transform t = (o as GameObject)?.transform ?? ((Component)o).transform;
+                    (arrChild.GetValue(i) as GameObject ?? ((Component)arrChild.GetValue(i)).gameObject).transform.parent.SetParent(t);
+                }
+            }
             go.SetActive(true);
             return go;
         }
