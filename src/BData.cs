@@ -115,7 +115,12 @@ public static class BData
 	public static CC.StatData		GetStat (CC.Stat eStat)	{ return	Find (dictStat, eStat); }
 	public static CC.TraitData		GetTrait (CC.Trait eID)	{ return	Find (dictTrait, eID); }
 	public static CC.DailyData		GetDaily (short sID)	{ return	Find (dictDaily, sID); }
-	public static CC.StageData		GetStage (short sID)	{ return	Find (dictStage, sID); }
+	// The stages repeat after the last one (PageBattle's nInfi loop), so a stage number past the table wraps.
+	public static CC.StageData GetStage (short sID)
+	{
+		var	nCount	= dictStage.Keys.Count (x => x / 100 == sID / 100);
+		return	Find (dictStage, (short)(sID / 100 * 100 + (sID % 100 - 1) % nCount + 1));
+	}
 	public static CC.NPCData		GetNPC (short sID)		{ return	Find (dictNPC, sID); }
 	// The highest item of the type whose level is at most nLevel (rows run by level), else its lowest.
 	public static short GetEquip (CC.Equip eType, int nLevel)

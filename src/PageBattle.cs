@@ -32,7 +32,7 @@ public class PageBattle : UIMgr
     private int nFreeze, nStop, nGolden, nInvincible, nPerfectAll, nSkill;
     private float fSkillAtk, fSkillCrit;
     private float fLastBeat = 1;
-    private bool bPlay, bBubble, bBlock, bRevived;
+    private bool bPlay, bBubble, bBlock;
 
     protected override void Awake()
     {
@@ -377,9 +377,7 @@ public class PageBattle : UIMgr
     {
         if (player.fHP <= 0)
         {
-            // The escape skill brings the hero back at half health, once a run.
-            if (bRevived) return;
-            bRevived = true;
+            // The escape skill brings the hero back at half health.
             player.gameObject.SetActive(true);
             player.SetDamage(-player.fMaxHP * 0.5f, false);
         }
