@@ -5,7 +5,7 @@ using UnityEngine;
 
 public enum LeanTweenType
 {
-    linear, easeOutCubic, easeInQuad, easeOutExpo, easeInOutCirc, easeOutQuad, clamp, pingPong
+    linear, easeOutCubic, easeInQuad, easeOutExpo, easeInOutCirc, easeOutQuad
 }
 
 public class LTDescr
@@ -33,11 +33,8 @@ public class LTDescr
         return this;
     }
 
-    public LTDescr setLoopType(LeanTweenType eType)
-    {
-        bPingPong = eType == LeanTweenType.pingPong;
-        return this;
-    }
+    // Every loop type the scripts set restarts from the start.
+    public LTDescr setLoopType(LeanTweenType eType) => this;
 
     public LTDescr setLoopCount(int nCount)
     {

@@ -9,7 +9,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredInt(int v) => new ObscuredInt { n = v };
         public static implicit operator int(ObscuredInt v) => v.n;
         public static ObscuredInt operator ++(ObscuredInt v) => v.n + 1;
-        public static ObscuredInt operator --(ObscuredInt v) => v.n - 1;
         public string ToString(string format) => n.ToString(format);
         public override string ToString() => n.ToString();
         public override bool Equals(object o) => o is ObscuredInt v && v.n == n;
@@ -21,7 +20,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         float f;
         public static implicit operator ObscuredFloat(float v) => new ObscuredFloat { f = v };
         public static implicit operator float(ObscuredFloat v) => v.f;
-        public string ToString(string format) => f.ToString(format);
         public override string ToString() => f.ToString();
         public override bool Equals(object o) => o is ObscuredFloat v && v.f == f;
         public override int GetHashCode() => f.GetHashCode();
@@ -42,7 +40,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         long n;
         public static implicit operator ObscuredLong(long v) => new ObscuredLong { n = v };
         public static implicit operator long(ObscuredLong v) => v.n;
-        public string ToString(string format) => n.ToString(format);
         public override string ToString() => n.ToString();
         public override bool Equals(object o) => o is ObscuredLong v && v.n == n;
         public override int GetHashCode() => n.GetHashCode();

@@ -19,7 +19,7 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Simple, Sliced, Filled }
 
         public Sprite sprite;
         public Type type;

@@ -30,7 +30,7 @@ namespace UnityEngine
         public static void Frame(float fDelta)
         {
             nFrame++;
-            Time.deltaTime = fDelta * Time.timeScale;
+            Time.deltaTime = fDelta;
             Time.time += Time.deltaTime;
             bTap = bTapNext;
             bTapNext = false;
@@ -68,7 +68,6 @@ namespace UnityEngine
             setKey.Clear();
             setKeyNext.Clear();
             Time.time = Time.deltaTime = 0;
-            Time.timeScale = 1;
             listError.Clear();
             sceneLoaded = null;
             strScene = null;
@@ -257,9 +256,9 @@ namespace UnityEngine
         internal string[] arrView;
         readonly RectTransform rt;
 
-        public GameObject(string strName = "New Game Object", params Type[] arrType) : this(strName, true)
+
+        public GameObject(string strName = "New Game Object") : this(strName, true)
         {
-            foreach (Type type in arrType) AddComponent(type);
         }
 
         GameObject(string strName, bool bLive)
@@ -295,10 +294,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => listComp.OfType<T>().FirstOrDefault();
-
-        public Component GetComponent(Type type) => listComp.FirstOrDefault(type.IsInstanceOfType);
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -345,7 +340,6 @@ namespace UnityEngine
         public Transform transform => go.transform;
         public override string name { get => go.name; set => go.name = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public void SendMessageUpwards(string strMethod) => go.SendMessageUpwards(strMethod);
     }
@@ -371,8 +365,6 @@ namespace UnityEngine
         {
             if (cr != null) cr.bDone = true;
         }
-
-        public void StopAllCoroutines() => Host.listRoutine.Where(cr => cr.mb == this).ToList().ForEach(StopCoroutine);
     }
 
     public sealed class Coroutine
@@ -414,14 +406,10 @@ namespace UnityEngine
     {
         internal List<Transform> listChild = new List<Transform>();
         Transform tParent;
-        public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
         public Quaternion localRotation = Quaternion.identity;
 
         public Transform parent { get => tParent; set => SetParent(value); }
-        public int childCount => listChild.Count;
-        public Transform GetChild(int nIndex) => listChild[nIndex];
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public void SetParent(Transform parent, bool worldPositionStays = true)
         {
@@ -459,12 +447,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1;
-        public bool loop;
-        public void Play() { }
-        public void Stop() { }
-        public void PlayOneShot(AudioClip clip) { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 v3Pos) { }
     }
 
@@ -483,13 +465,6 @@ namespace UnityEngine
 
     public class Texture2D : Object
     {
-        public int width, height;
-
-        public Texture2D(int width = 1, int height = 1)
-        {
-            this.width = width;
-            this.height = height;
-        }
     }
 
     public class TextAsset : Object
@@ -515,15 +490,11 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float timeScale = 1;
     }
 
     public enum KeyCode
     {
-        None = 0,
-        Return = 13,
         Escape = 27,
-        Space = 32,
     }
 
     public static class Input
@@ -535,18 +506,14 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object o) => Console.Out.WriteLine(o ?? "Null");
-        public static void LogWarning(object o) => Log(o);
-        public static void LogError(object o) => Log(o);
     }
 
     public static class Application
     {
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "unity-standin");
-        public static void Quit() => Debug.Log("Application.Quit");
-        public static void OpenURL(string strUrl) => Debug.Log("Application.OpenURL " + strUrl);
     }
 
-    /// <summary>Prefs in persistentDataPath/prefs.txt, a line "key\tI|S|F\tvalue" each (\\, \t, \n, \r escaped); memory only without a path.</summary>
+    /// <summary>Prefs in persistentDataPath/prefs.txt, a line "key\tI|S\tvalue" each (\\, \t, \n, \r escaped); memory only without a path.</summary>
     public static class PlayerPrefs
     {
         static Dictionary<string, string> dictPref;
@@ -578,31 +545,16 @@ namespace UnityEngine
 
         static void Set(string strKey, string strValue)
         {
-            if (strValue == null) Prefs().Remove(strKey);
-            else Prefs()[strKey] = strValue;
+            Prefs()[strKey] = strValue;
             if (strFile == null) return;
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllLines(strFile, dictPref.Select(p => Escape(p.Key) + "\t" + p.Value[0] + "\t" + Escape(p.Value.Substring(1))));
         }
 
         public static int GetInt(string strKey, int nDefault = 0) => int.TryParse(Get(strKey, 'I'), NumberStyles.Integer, CultureInfo.InvariantCulture, out int n) ? n : nDefault;
-        public static float GetFloat(string strKey, float fDefault = 0) => float.TryParse(Get(strKey, 'F'), NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : fDefault;
         public static string GetString(string strKey, string strDefault = "") => Get(strKey, 'S') ?? strDefault;
         public static void SetInt(string strKey, int nValue) => Set(strKey, "I" + nValue.ToString(CultureInfo.InvariantCulture));
-        public static void SetFloat(string strKey, float fValue) => Set(strKey, "F" + fValue.ToString("R", CultureInfo.InvariantCulture));
         public static void SetString(string strKey, string strValue) => Set(strKey, "S" + strValue);
-        public static bool HasKey(string strKey) => Prefs().ContainsKey(strKey);
-        public static void DeleteKey(string strKey) => Set(strKey, null);
-
-        public static void DeleteAll()
-        {
-            Prefs().Clear();
-            Set("", null);
-        }
-
-        public static void Save()
-        {
-        }
     }
 
     public struct Vector2
@@ -615,16 +567,10 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero => new Vector2(0, 0);
-        public static Vector2 one => new Vector2(1, 1);
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float f) => new Vector2(a.x * f, a.y * f);
         public static Vector2 operator *(float f, Vector2 a) => a * f;
-        public static Vector2 operator /(Vector2 a, float f) => new Vector2(a.x / f, a.y / f);
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
     }
 
     public struct Vector3
@@ -642,14 +588,10 @@ namespace UnityEngine
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float f) => new Vector3(a.x * f, a.y * f, a.z * f);
         public static Vector3 operator *(float f, Vector3 a) => a * f;
-        public static Vector3 operator /(Vector3 a, float f) => new Vector3(a.x / f, a.y / f, a.z / f);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
     }
 
     /// <summary>Kept as Euler angles in degrees (composing adds them: exact about one axis); nothing here rotates anything.</summary>
@@ -676,37 +618,23 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1, 1, 1);
-        public static Color black => new Color(0, 0, 0);
-        public static Color clear => new Color(0, 0, 0, 0);
         public static Color red => new Color(1, 0, 0);
-        public static Color green => new Color(0, 1, 0);
         public static Color yellow => new Color(1, 0.92f, 0.016f);
         public static Color magenta => new Color(1, 0, 1);
         public static Color cyan => new Color(0, 1, 1);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
         public static float Clamp(float f, float fMin, float fMax) => f < fMin ? fMin : f > fMax ? fMax : f;
         public static int Clamp(int n, int nMin, int nMax) => n < nMin ? nMin : n > nMax ? nMax : n;
-        public static float Clamp01(float f) => Clamp(f, 0, 1);
         public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int n) => Math.Abs(n);
         public static float Round(float f) => (float)Math.Round(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float Sin(float f) => (float)Math.Sin(f);
-        public static float Cos(float f) => (float)Math.Cos(f);
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
     }
 
     public static class Random
@@ -715,7 +643,6 @@ namespace UnityEngine
         public static void InitState(int nSeed) => rnd = new System.Random(nSeed);
         public static int Range(int nMin, int nMax) => nMax <= nMin ? nMin : rnd.Next(nMin, nMax);
         public static float Range(float fMin, float fMax) => fMin + (float)rnd.NextDouble() * (fMax - fMin);
-        public static float value => (float)rnd.NextDouble();
     }
 }
 

@@ -227,6 +227,10 @@ public class BattleTests : Harness
         popup = (PopupGameResult)UIMgr.AddPage("PopupGameResult");
         Assert.Equal(new[] { true, true, false }, popup.btnChest.Select(b => b.interactable));
         Assert.Equal(nEquip + 2, Info.save.dictEquip.Count);
+        // Past the last stage the stages repeat, so thirteen cleared bosses still give three chests.
+        Info.nLastStat.nBoss = 13;
+        Assert.Equal(3, ((PopupGameResult)UIMgr.AddPage("PopupGameResult")).btnChest.Count(b => b.interactable));
+        UIMgr.RemoveTop();
         popup.ClickChest(0);
         Assert.True(popup.imgChestOpen[0].gameObject.activeSelf);
         popup.ClickOK();
