@@ -76,10 +76,20 @@ public static class Program
     {
         Console.WriteLine("scene: " + Host.strScene);
         Console.WriteLine("pages: " + string.Join(" > ", UIMgr.listPage.Select(p => p.gameObject.name)));
-        foreach (Text text in UIMgr.focused.GetComponentsInChildren<Text>())
+        // Each open page's own texts behind its name, bottom to top, so the focused page's come last.
+        foreach (UIPage page in UIMgr.listPage)
         {
-            if (!string.IsNullOrEmpty(text.text)) Console.WriteLine(text.text);
+            foreach (Text text in page.GetComponentsInChildren<Text>())
+            {
+                if (!string.IsNullOrEmpty(text.text) && Owner(text.transform) == page) Console.WriteLine(page.gameObject.name + ": " + text.text);
+            }
         }
+    }
+
+    static UIPage Owner(Transform t)
+    {
+        while (t.GetComponent<UIPage>() == null) t = t.parent;
+        return t.GetComponent<UIPage>();
     }
 
     /// <summary>Calls a public method as a button wired in a scene would: on the live active component, or the static one.</summary>
