@@ -207,6 +207,17 @@ public class PageBattle : UIMgr
 
         NextTurn();
         RefreshText();
+
+        // The next note to be judged is a counter note exactly when the counter skill is ready for
+        // its turn: the cooldown may have come round again, or the target changed, since it was sent.
+        NoteElt next = null;
+        foreach (NoteElt o in listNote)
+        {
+            if (o.gameObject.activeSelf && (next == null || o.fPos > next.fPos)) next = o;
+        }
+        if (next == null) return;
+        next.bCounter = Target != null && nFreeze == 0 && Target.ReadyCounter();
+        next.RefreshColor();
     }
 
     void Attack(CC.Adj eAdj)

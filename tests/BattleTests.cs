@@ -288,6 +288,14 @@ public class BattleTests : Harness
             Assert.Equal(fTap < Info.NOTE_GOOD ? fHP : fHP - mon.fPow, player.fHP);
             for (int i = 0; i < 3; i++) mon.NextTurn(Info.BASIC_DIST);
         }
+        // Whatever was foreseen when a note was sent, the next one to be judged is a counter note
+        // exactly when the counter skill is ready for its turn.
+        for (int i = 0; i < 4; i++)
+        {
+            while (Object.FindObjectsOfType<NoteElt>().Length == 0) Wait(FRAME);
+            page.MissNote(NewNote());
+            Assert.Equal(mon.ReadyCounter(), Object.FindObjectsOfType<NoteElt>().OrderByDescending(o => o.fPos).First().bCounter);
+        }
     }
 
     [Fact]
