@@ -12,7 +12,6 @@ public class PopupMsg : UIPage
     public Text textNo;
     public GameObject goOK;
     public GameObject goYesNo;
-    public GameObject goAds;
 
     private string strKey = string.Empty;
 
@@ -33,7 +32,6 @@ public class PopupMsg : UIPage
         textOK.text = BData.GetString("UI0001");
         goOK.SetActive(true);
         goYesNo.SetActive(false);
-        goAds.SetActive(false);
     }
 
     public void SetYesNo(string strKey, string strMsg, string strYes, string strNo, bool bAds)
@@ -44,8 +42,6 @@ public class PopupMsg : UIPage
         textNo.text = strNo;
         goOK.SetActive(false);
         goYesNo.SetActive(true);
-        // Marks Yes as starting a rewarded ad.
-        goAds.SetActive(bAds);
     }
 
     public void ClickOK()
