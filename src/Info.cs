@@ -537,8 +537,8 @@ public class Info : MonoBehaviour
 	}
 	static public bool CanLevelUp ()
 	{
-		var	data	= Info.save;
-		return	data.nExp >= GetNeedExp (nLevel);
+		// Level L's cost is GetNeedExp (L - 1), met by the exp held within the level (see CheckLevel).
+		return	nCurExp >= GetNeedExp (nLevel - 1);
 	}
 	static public CC.Stat	eRandBoost
 	{
@@ -628,7 +628,7 @@ public class Info : MonoBehaviour
 		{
 			return	true;
 		}
-		return	true;
+		return	false;
 	}
 	static public void AddBoostSet (int nNum)
 	{

@@ -23,6 +23,7 @@ public class Monster : Unit
 
     public override void InitPosition()
     {
+        bEndDist = false;
         fDist = 0;
         fMaxDist = Info.DIST_MONSTER;
         fDistFactor = 1 / fMaxDist;

@@ -255,7 +255,7 @@ public class Player : Unit
 				CheckUseSkill();
 				break;
 			case 11://	에밀		페이즈 종료시 +1
-				fSkillGauge += 1 + nCombo / ( 100 + nCombo );
+				fSkillGauge += 1 + nCombo / ( 100f + nCombo );
 				CheckUseSkill();
 				break;
 			case 17://	예니		페이즈 종료시 +1

@@ -226,6 +226,7 @@ public class PopupItemEnchant : UIPage
         pData.nItemEnchant = nPreEnchant;
         nPreEnchant = -1;
         bFailed = false;
+        SaveManager.Save();
 
         Info.PlaySound("Archive");
 

@@ -27,8 +27,6 @@ public class Unit : LineObject
         // 100 HP as a boss on the second loop gives 100 * 3 * 1.5 = 450.
         fMaxHP = fHP = _td.nHP * (_bBoss ? 3 : 1) * (1 + nInfi * 0.5f);
         eObj = CC.LineObj.eCharacter;
-        // A reused unit must be able to report its arrival again.
-        bEndDist = false;
         gameObject.SetActive(true);
         RefreshHP();
     }

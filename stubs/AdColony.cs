@@ -1,4 +1,5 @@
-// Stand-in for the AdColony ads SDK: a rewarded (V4VC) video "plays" at once and always pays out.
+// Stand-in for the AdColony ads SDK: a rewarded (V4VC) video is ready unless a test says not, "plays" at
+// once and always pays out.
 public static class AdColony
 {
     public delegate void V4VCResultDelegate(bool success, string name, int amount);
@@ -9,7 +10,9 @@ public static class AdColony
     {
     }
 
-    public static bool IsV4VCAvailable(string strZoneID) => true;
+    public static bool bV4VCReady = true;
+
+    public static bool IsV4VCAvailable(string strZoneID) => bV4VCReady;
 
     public static void ShowV4VC(bool bPopup, string strZoneID)
     {

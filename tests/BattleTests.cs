@@ -151,6 +151,12 @@ public class BattleTests : Harness
         for (int i = 0; i < 6; i++) page.MissNote(note);
         Assert.Contains(Projectiles(), o => o.fDist > 0);
         Assert.Equal(2, Projectiles().Count(o => o.ePos == CC.Position.eCenter));
+
+        // Reused for a new monster, it enters battle again when it reaches the end.
+        mon.SetCharacter(2, false, 0);
+        Assert.Equal(Monster.State.eMoving, mon.eState);
+        for (int i = 0; i < 5; i++) mon.NextTurn(Info.BASIC_DIST);
+        Assert.Equal(Monster.State.eBattle, mon.eState);
     }
 
     [Fact]

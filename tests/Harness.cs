@@ -21,6 +21,7 @@ public abstract class Harness : IDisposable
         Info.save = new CC.SaveData();
         Info.bAutoPlay = false;
         Info.eAds = CC.Ads.eNone;
+        AdColony.bV4VCReady = true;
         GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
         GooglePlayGames.PlayGamesPlatform.Instance.dictAchievement.Clear();
         GooglePlayGames.PlayGamesPlatform.Instance.dictScore.Clear();

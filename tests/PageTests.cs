@@ -104,6 +104,12 @@ public class PageTests : Harness
         Assert.Equal(3, Info.save.nDailyProg[1]);
         Assert.Same(daily, UIMgr.focused);
 
+        // With no ad network ready the refresh is refused with a message.
+        AdColony.bV4VCReady = false;
+        daily.AdRefresh();
+        Assert.Equal(BData.GetString("UI0150"), Assert.IsType<PopupMsg>(UIMgr.focused).textMsg.text);
+        ((PopupMsg)UIMgr.focused).ClickOK();
+
         Host.Key(KeyCode.Escape);
         Wait(0.1f);
         Assert.Same(PageMain.obj, UIMgr.focused);
@@ -160,6 +166,8 @@ public class PageTests : Harness
         Assert.Equal(5, item.nItemEnchant);
         Assert.Equal(89, Info.save.nCash);
         Assert.True(popup.goEnchant.activeSelf);
+        SaveManager.Load();
+        Assert.Equal(5, Info.GetPlayerItem(item.UID).nItemEnchant);
     }
 
     [Fact]

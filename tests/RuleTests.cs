@@ -34,11 +34,12 @@ public class RuleTests : Harness
     [Fact]
     public void CheckLevelWalksTheTableAndCapsAt99()
     {
-        foreach (var (nExp, nLv, nCur) in new[] { (9L, 1, 9), (10L, 2, 0), (200L, 3, 30), (1727759L, 99, 55499) })
+        foreach (var (nExp, nLv, nCur) in new[] { (9L, 1, 9), (10L, 2, 0), (200L, 3, 30), (950L, 5, 10), (1727759L, 99, 55499) })
         {
             Info.save.nExp = nExp;
             Assert.Equal(nLv, Info.CheckLevel());
             Assert.Equal(nCur, (int)Info.nCurExp);
+            Assert.False(Info.CanLevelUp());
         }
         Info.save.nExp = 1000000000;
         Assert.Equal(99, Info.CheckLevel());
