@@ -27,16 +27,15 @@ public class Monster : Unit
         fDist = 0;
         fMaxDist = Info.DIST_MONSTER;
         fDistFactor = 1 / fMaxDist;
-        float fX = 180, fY = 0;
+        float fY = 180, fX = 0;
         v2Start = new Vector2(0, 450);
         switch (ePos)
         {
-            case CC.Position.eLeft: v2Start.x = -135; fY = -270; fX = 200; break;
-            case CC.Position.eRight: v2Start.x = 135; fY = 270; fX = 200; break;
+            case CC.Position.eLeft: v2Start.x = -135; fX = -270; fY = 200; break;
+            case CC.Position.eRight: v2Start.x = 135; fX = 270; fY = 200; break;
         }
-        // fY and fX are passed as (x, y), so side monsters end at x = ±270, y = 200, and the
-        // centre monster ends at (0, 180).
-        v2End = new Vector2(fY, fX);
+        // Side monsters end at x = ±270, y = 200, and the centre monster ends at (0, 180).
+        v2End = new Vector2(fX, fY);
         rt.anchoredPosition = v2Start;
         rt.localScale = Vector3.one * 0.3f;
     }
@@ -62,16 +61,16 @@ public class Monster : Unit
         base.SetCharacter(_sID, _bBoss, nInfi);
         listCool.Clear();
         listPattern.Clear();
-        CC.MonsterData _td = BData.GetMonster(_sID);
-        for (int i = 0; i < _td.sSkill.Length; i++)
+        CC.MonsterData mData = BData.GetMonster(_sID);
+        for (int i = 0; i < mData.sSkill.Length; i++)
         {
-            listGuage[i].SetSkill(_td.sSkill[i]);
+            listGuage[i].SetSkill(mData.sSkill[i]);
             listCool.Add(0);
             listPattern.Add(0);
         }
 
         // Each step of nInfi adds 2 to the base power.
-        fPow = _td.nPower + nInfi * 2;
+        fPow = mData.nPower + nInfi * 2;
         fDist = 0;
         bFight = false;
         SetTarget(false);

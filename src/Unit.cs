@@ -20,12 +20,12 @@ public class Unit : LineObject
 
     public virtual void SetCharacter(short _sID, bool _bBoss, int nInfi)
     {
-        CC.MonsterData _td = BData.GetMonster(_sID);
+        CC.MonsterData mData = BData.GetMonster(_sID);
         sID = _sID;
-        imgChar.sprite = RSMgr.GetSprite(_td.strSprite);
+        imgChar.sprite = RSMgr.GetSprite(mData.strSprite);
         // A boss has three times the health and every loop of the stages adds half of it again:
         // 100 HP as a boss on the second loop gives 100 * 3 * 1.5 = 450.
-        fMaxHP = fHP = _td.nHP * (_bBoss ? 3 : 1) * (1 + nInfi * 0.5f);
+        fMaxHP = fHP = mData.nHP * (_bBoss ? 3 : 1) * (1 + nInfi * 0.5f);
         eObj = CC.LineObj.eCharacter;
         gameObject.SetActive(true);
         RefreshHP();
