@@ -1057,8 +1057,8 @@ public class Info : MonoBehaviour
 		var	bEmpty	= save.nEquipItem[(int)dataE.eType] == -1;
 
 		var	list	= new List<CC.Stat>();
-		var	listC	= new Dictionary<CC.Stat, float>();
-		var	listO	= new Dictionary<CC.Stat, float>();
+		var	dictItem	= new Dictionary<CC.Stat, float>();
+		var	dictEquipped	= new Dictionary<CC.Stat, float>();
 		{
 			for (var i = 0; i < 4; ++ i)
 			{
@@ -1071,9 +1071,9 @@ public class Info : MonoBehaviour
 				{
 					list.Add (eStat);
 				}
-				if (!listC.ContainsKey (eStat))
+				if (!dictItem.ContainsKey (eStat))
 				{
-					listC.Add (eStat, GetStatConvert (data, i, data.nItemEnchant));
+					dictItem.Add (eStat, GetStatConvert (data, i, data.nItemEnchant));
 				}
 			}
 			if (dataEquip != null)
@@ -1089,9 +1089,9 @@ public class Info : MonoBehaviour
 					{
 						list.Add (eStat);
 					}
-					if (!listO.ContainsKey (eStat))
+					if (!dictEquipped.ContainsKey (eStat))
 					{
-						listO.Add (eStat, GetStatConvert (dataEquip, i, dataEquip.nItemEnchant));
+						dictEquipped.Add (eStat, GetStatConvert (dataEquip, i, dataEquip.nItemEnchant));
 					}
 				}
 			}
@@ -1099,7 +1099,7 @@ public class Info : MonoBehaviour
 			{
 				// With nothing equipped, both sides share one dictionary, so every diff comes out
 				// as zero.
-				listO = listC;
+				dictEquipped = dictItem;
 			}
 		}	// Field
 
@@ -1124,8 +1124,8 @@ public class Info : MonoBehaviour
 				strMain[0] += "\n";
 				strMain[1] += "\n";
 			}
-			float	fCur	= listC.ContainsKey (list[i]) ? listC[list[i]] : 0.0f;
-			float	fDiff	= fCur - (listO.ContainsKey (list[i]) ? listO[list[i]] : 0.0f);
+			float	fCur	= dictItem.ContainsKey (list[i]) ? dictItem[list[i]] : 0.0f;
+			float	fDiff	= fCur - (dictEquipped.ContainsKey (list[i]) ? dictEquipped[list[i]] : 0.0f);
 			strSuf = bStatPer[(int)list[i]] ? "%" : "";
 			string	strDiff	= "";
 			if (fDiff > 0.0f)
@@ -1283,7 +1283,7 @@ public class Info : MonoBehaviour
 			stat[i] = 0.0f;
 		}
 		var	dataUnit	= BData.GetUnit (sID);
-		var	lisStatE	= new List<float[]>();
+		var	listStatE	= new List<float[]>();
 		var	nLevel	= Info.GetPlayerUnit (sID).nLevel;
 		// HP is the base plus growth per level, plus 5 per level of start item 0 counting from 1.
 		// Level 3 with growth 10, base 100 and item level 2 gives 30 + 100 + 15 = 145.
@@ -1310,7 +1310,7 @@ public class Info : MonoBehaviour
 			{
 				continue;
 			}
-			lisStatE.Add (GetStatEquip (save.nEquipItem[i]));
+			listStatE.Add (GetStatEquip (save.nEquipItem[i]));
 		}
 		var	statT	= GetTraitStat ();
 		// Trait and equipped-gear stats are added on top of the base unit stats, so each stat
@@ -1318,9 +1318,9 @@ public class Info : MonoBehaviour
 		for (var j = 0; j < stat.Length; j ++)
 		{
 			stat[j] += statT[j];
-			for (var i = 0; i < lisStatE.Count; i ++)
+			for (var i = 0; i < listStatE.Count; i ++)
 			{
-				stat[j] += lisStatE[i][j];
+				stat[j] += listStatE[i][j];
 			}
 		}
 		return	stat;

@@ -76,9 +76,9 @@ public class Player : Unit
 		for ( int i = 0; i < fStat.Length; i++ )
 		    fStat[i] = 0;
 		
-		CC.UnitData tempUnit   = BData.GetUnit( sID );
+		CC.UnitData dataUnit   = BData.GetUnit( sID );
                 
-        imgChar.sprite      = RSMgr.GetSprite( tempUnit.strSprite );
+        imgChar.sprite      = RSMgr.GetSprite( dataUnit.strSprite );
         
 		fStat           = Info.GetStat( sID );
 		
@@ -107,7 +107,7 @@ public class Player : Unit
 		fHP				= fMaxHP			= fStat[12];
 		
 		// Truncated: fTurn 5, fTurnGrow 0.5 and level 3 give 6.
-		nSkillDuration      = ( int )(tempUnit.fTurn + tempUnit.fTurnGrow * nLevel );
+		nSkillDuration      = ( int )(dataUnit.fTurn + dataUnit.fTurnGrow * nLevel );
 		nRemain             = 0;
 		
 		SetSkill( sID );
@@ -117,7 +117,7 @@ public class Player : Unit
 
 	private void SetSkill( short sID )
 	{
-		CC.UnitData tempUnit   = BData.GetUnit( sID );
+		CC.UnitData dataUnit   = BData.GetUnit( sID );
 		int nLevel      = Info.GetPlayerUnit( sID ).nLevel;
 		
 		fSkillGauge		= 0;
@@ -144,7 +144,7 @@ public class Player : Unit
 			case 15://	드리안	
 			case 17://	예니	
 				goSkill.SetActive(true);
-				fSkillMax	    = tempUnit.fSp1 + tempUnit.fSp1Grow * nLevel;
+				fSkillMax	    = dataUnit.fSp1 + dataUnit.fSp1Grow * nLevel;
 				break;
 			case 16://	콘	10턴마다 스킬발동, 스킬 발동시 20% 추가 경험치 흭득. 턴당 상승치 상승
 				goSkill.SetActive(true);

@@ -59,10 +59,10 @@ public class PopupGameResult : UIPage
         float traitGold = (float)PageBattle.obj.player.fStat[(int)CC.Stat.eGoldPer];
         // Double experience adds a flat 100 percentage points on top of the trait bonus.
         float traitExp = (float)PageBattle.obj.player.fStat[(int)CC.Stat.eExpPer] + (Info.bDoubleExp == true ? 100 : 0);
-        float exptpExp = 0;
+        float bonusTPExp = 0;
         if (Info.save.bDoubleTPExp == true)
         {
-            exptpExp = 100;
+            bonusTPExp = 100;
         }
 
         // Score bonus is one percent per level plus the trait percent, e.g. 10000 at level 5 with
@@ -73,7 +73,7 @@ public class PopupGameResult : UIPage
         int nGold = (int)Info.nBattleGold;
         int nExp = (int)Info.nBattleExp;
         // Double TP experience adds 100%, e.g. 30 becomes 60.
-        int nTPExp = (int)((float)Info.nBattleTPExp * (1 + exptpExp * 0.01f));
+        int nTPExp = (int)((float)Info.nBattleTPExp * (1 + bonusTPExp * 0.01f));
         // Read before nMaxGold is updated further down, so the new-record badge compares against
         // the old best.
         bool bNewGold = Info.save.nMaxGold < nGold;
@@ -125,8 +125,8 @@ public class PopupGameResult : UIPage
         goPerfectSub.SetActive(Info.bNewRecordPerfect);
 
         textTPExp.text = nTPExp.ToString();
-        textTPExpSub.transform.parent.gameObject.SetActive(exptpExp > 0f);
-        textTPExpSub.text = "+" + (exptpExp * 0.01f).ToString("###0%");
+        textTPExpSub.transform.parent.gameObject.SetActive(bonusTPExp > 0f);
+        textTPExpSub.text = "+" + (bonusTPExp * 0.01f).ToString("###0%");
 
         textExp.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, textExp.preferredWidth);
         textGold.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, textGold.preferredWidth);

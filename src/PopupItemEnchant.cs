@@ -86,8 +86,8 @@ public class PopupItemEnchant : UIPage
         textItemEnchantRate.text = string.Empty;
         // Cost for level 10 with table value 2: 50 + 300 + 200 = 550 gold before the trait
         // discount.
-        int nServerMoney = 50 + (int)pData.nItemLevel * 30 + ((int)pData.nItemLevel * 10 * Info.nLevelItemUpg[(int)pData.nItemEnchant]);
-        nServerMoney = (int)(nServerMoney - nServerMoney * Info.GetTraitFactor(CC.Trait.eItemUpCost) * 0.01f);
+        int nEnchantPrice = 50 + (int)pData.nItemLevel * 30 + ((int)pData.nItemLevel * 10 * Info.nLevelItemUpg[(int)pData.nItemEnchant]);
+        nEnchantPrice = (int)(nEnchantPrice - nEnchantPrice * Info.GetTraitFactor(CC.Trait.eItemUpCost) * 0.01f);
 
         int nPrice = 0;
         if (bFailed == true)
@@ -106,7 +106,7 @@ public class PopupItemEnchant : UIPage
         
         textRepairPrice.text = nPrice.ToString();
         textRepairPrice.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, textRepairPrice.preferredWidth);
-        textEnchantPrice.text = nServerMoney.ToString("N0") + "G";
+        textEnchantPrice.text = nEnchantPrice.ToString("N0") + "G";
 
         for (int i = 0; i < 4; i++)
         {
@@ -159,10 +159,10 @@ public class PopupItemEnchant : UIPage
     {
         CC.PlayerEquipData pData = Info.GetPlayerItem(uid);
         // Must stay the same formula as the price shown in RefreshItem.
-        int nServerMoney = 50 + (int)pData.nItemLevel * 30 + ((int)pData.nItemLevel * 10 * Info.nLevelItemUpg[(int)pData.nItemEnchant]);
-        nServerMoney = (int)(nServerMoney - nServerMoney * Info.GetTraitFactor(CC.Trait.eItemUpCost) * 0.01f);
+        int nEnchantPrice = 50 + (int)pData.nItemLevel * 30 + ((int)pData.nItemLevel * 10 * Info.nLevelItemUpg[(int)pData.nItemEnchant]);
+        nEnchantPrice = (int)(nEnchantPrice - nEnchantPrice * Info.GetTraitFactor(CC.Trait.eItemUpCost) * 0.01f);
 
-        if (PageMain.obj.nGold < nServerMoney)
+        if (PageMain.obj.nGold < nEnchantPrice)
         {
             UIMgr.GetMsg().SetMsg(BData.GetString("UI0106"));
             return;
@@ -170,7 +170,7 @@ public class PopupItemEnchant : UIPage
 
         bool bSucc = UnityEngine.Random.Range(0f, 100f) < Info.fRateItemUpg[pData.nItemEnchant];
         Info.PlaySound("Cash2");
-        PageMain.obj.nGold -= nServerMoney;
+        PageMain.obj.nGold -= nEnchantPrice;
         // Cleared on every attempt, so only a failure in this same attempt can be repaired.
         nPreEnchant = -1;
 
