@@ -701,7 +701,7 @@ public class Info : MonoBehaviour
 	{
 		// Compares against the local short date string, so a new day is detected by a change of
 		// date in local format.
-		if (save.strDailyRefreshDay == (ObscuredString)System.DateTime.Now.ToShortDateString ())
+		if (save.strDailyRefreshDay == System.DateTime.Now.ToShortDateString ())
 		{
 			return;
 		}

@@ -89,7 +89,7 @@ public class PageStart : UIMgr
 		float oldRate = fRate;
 		// Target is the share of clips preloaded: with 4 clips and 2 done, the bar can reach only
 		// 0.5.
-		float fTarget = Mathf.Clamp(( float )nPos / (float)listAC.Length, 0, 1 );
+		float fTarget = Mathf.Clamp(( float )nPos / listAC.Length, 0, 1 );
 		
 		// The bar grows 1 per second when signed in and 0.35 per second otherwise, never past the
 		// load target.

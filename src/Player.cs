@@ -52,7 +52,7 @@ public class Player : Unit
 				
 				if ( nSkillDuration != 0 )
 				{
-					fRemain = ( float )_remain / (float)nSkillDuration;
+					fRemain = ( float )_remain / nSkillDuration;
 				}
 				
                 imgSkillFill.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 348 * fRemain);

@@ -55,10 +55,10 @@ public class PopupGameResult : UIPage
         obj = this;
 
         textScore.text = Info.nBattleScore.ToString("N0");
-        float traitScore = (float)PageBattle.obj.player.fStat[(int)CC.Stat.eScorePer];
-        float traitGold = (float)PageBattle.obj.player.fStat[(int)CC.Stat.eGoldPer];
+        float traitScore = PageBattle.obj.player.fStat[(int)CC.Stat.eScorePer];
+        float traitGold = PageBattle.obj.player.fStat[(int)CC.Stat.eGoldPer];
         // Double experience adds a flat 100 percentage points on top of the trait bonus.
-        float traitExp = (float)PageBattle.obj.player.fStat[(int)CC.Stat.eExpPer] + (Info.bDoubleExp == true ? 100 : 0);
+        float traitExp = PageBattle.obj.player.fStat[(int)CC.Stat.eExpPer] + (Info.bDoubleExp == true ? 100 : 0);
         float bonusTPExp = 0;
         if (Info.save.bDoubleTPExp == true)
         {
@@ -67,13 +67,13 @@ public class PopupGameResult : UIPage
 
         // Score bonus is one percent per level plus the trait percent, e.g. 10000 at level 5 with
         // 20% trait gives 10000 * 1.25 = 12500.
-        int nScore = (int)((int)Info.nBattleScore * (1.0f + (int)Info.nLevel * 0.01f + traitScore * 0.01f));
+        int nScore = (int)(Info.nBattleScore * (1.0f + Info.nLevel * 0.01f + traitScore * 0.01f));
         // Gold and experience are shown and credited without the trait percent; those percents
         // only appear as sub-labels.
-        int nGold = (int)Info.nBattleGold;
-        int nExp = (int)Info.nBattleExp;
+        int nGold = Info.nBattleGold;
+        int nExp = Info.nBattleExp;
         // Double TP experience adds 100%, e.g. 30 becomes 60.
-        int nTPExp = (int)((float)Info.nBattleTPExp * (1 + bonusTPExp * 0.01f));
+        int nTPExp = (int)(Info.nBattleTPExp * (1 + bonusTPExp * 0.01f));
         // Read before nMaxGold is updated further down, so the new-record badge compares against
         // the old best.
         bool bNewGold = Info.save.nMaxGold < nGold;
@@ -158,7 +158,7 @@ public class PopupGameResult : UIPage
         // value.
         if (GPGSMgr.single.bLogin == true && Info.save.nMaxScore >= PlayerPrefs.GetInt("UserMaxScore", 0))
         {
-            dreamloLeaderBoard.obj.AddScore(Info.GetUserName(), (int)Info.save.nMaxScore, (short)Info.save.sLastUnit);
+            dreamloLeaderBoard.obj.AddScore(Info.GetUserName(), (int)Info.save.nMaxScore, Info.save.sLastUnit);
             PlayerPrefs.SetString("UserName", Info.GetUserName());
         }
         if (Info.save.nMaxGold < nGold)
@@ -204,7 +204,7 @@ public class PopupGameResult : UIPage
         // 12000.
         if (Info.nBattleGold > 5000 && UnityEngine.Random.Range(0, 100) < 10 && Info.CanAds())
         {
-            UIMgr.GetMsg().SetYesNo("AdsGold", BData.GetString("UI0103"), BData.GetString("UI0104").Replace("[Gold]", ((int)Info.nBattleGold * 2).ToString()), BData.GetString("UI0105").Replace("[Gold]", Info.nBattleGold.ToString()), true);
+            UIMgr.GetMsg().SetYesNo("AdsGold", BData.GetString("UI0103"), BData.GetString("UI0104").Replace("[Gold]", (Info.nBattleGold * 2).ToString()), BData.GetString("UI0105").Replace("[Gold]", Info.nBattleGold.ToString()), true);
         }
         else if (UIMgr.focused == this)
         {
@@ -285,7 +285,7 @@ public class PopupGameResult : UIPage
             {
                 case 1:
                     // Cash is 1 to 1 + round(2 * num / 99), e.g. num 99 gives 1 to 3.
-                    rnd = 1 + UnityEngine.Random.Range(0, 1 + Mathf.RoundToInt(2 * (float)num / 99f));
+                    rnd = 1 + UnityEngine.Random.Range(0, 1 + Mathf.RoundToInt(2 * num / 99f));
                     textChestReward[j].text = BData.GetString("UI0178") + "+" + rnd.ToString();
                     Info.save.nCash += rnd;
                     taChestReward[j].progress = 0;
@@ -309,8 +309,8 @@ public class PopupGameResult : UIPage
                     Info.AddDailyProgress(CC.Daily.eNewItem, 1, CC.Operation.eOverwrite);
                     Info.AddPlayerItem(peData);
 
-                    textChestItemClass[j].text = (byte)peData.byGrade == 3 ? "S" : (byte)peData.byGrade == 2 ? "A" : (byte)peData.byGrade == 1 ? "B" : "C";
-                    imgChestItemClass[j].color = (byte)peData.byGrade == 3 ? Color.cyan : (byte)peData.byGrade == 2 ? new Color(0.12f, 1f, 0f) : (byte)peData.byGrade == 1 ? new Color(0.6f, 0, 1f) : new Color(0.4f, 0.4f, 0.4f);
+                    textChestItemClass[j].text = peData.byGrade == 3 ? "S" : peData.byGrade == 2 ? "A" : peData.byGrade == 1 ? "B" : "C";
+                    imgChestItemClass[j].color = peData.byGrade == 3 ? Color.cyan : peData.byGrade == 2 ? new Color(0.12f, 1f, 0f) : peData.byGrade == 1 ? new Color(0.6f, 0, 1f) : new Color(0.4f, 0.4f, 0.4f);
                     imgChestItemClass[j].enabled = true;
                     imgChestItem[j].sprite = RSMgr.GetSprite(eData.strSprite);
                     imgChestItem[j].enabled = true;

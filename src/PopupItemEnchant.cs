@@ -86,21 +86,21 @@ public class PopupItemEnchant : UIPage
         textItemEnchantRate.text = string.Empty;
         // Cost for level 10 with table value 2: 50 + 300 + 200 = 550 gold before the trait
         // discount.
-        int nEnchantPrice = 50 + (int)pData.nItemLevel * 30 + ((int)pData.nItemLevel * 10 * Info.nLevelItemUpg[(int)pData.nItemEnchant]);
+        int nEnchantPrice = 50 + pData.nItemLevel * 30 + (pData.nItemLevel * 10 * Info.nLevelItemUpg[pData.nItemEnchant]);
         nEnchantPrice = (int)(nEnchantPrice - nEnchantPrice * Info.GetTraitFactor(CC.Trait.eItemUpCost) * 0.01f);
 
         int nPrice = 0;
         if (bFailed == true)
         {
             // Repair price in cash, e.g. item level 10 that fell from +6: round(1 + 5 + 6) = 12.
-            nPrice = Mathf.RoundToInt(1 + (int)pData.nItemLevel * 0.5f + (int)pData.nItemLevel * 0.1f * nPreEnchant);
+            nPrice = Mathf.RoundToInt(1 + pData.nItemLevel * 0.5f + pData.nItemLevel * 0.1f * nPreEnchant);
         }
 
         textItemEnchantNum.text = "+" + pData.nItemEnchant.ToString();
         if (!bLast)
         {
             // Rate table values are percents; 35 shows as "35%".
-            textItemEnchantRate.text = BData.GetString("UI0188") + " : " + ((float)Info.fRateItemUpg[pData.nItemEnchant] * 0.01f).ToString("##0.#%");
+            textItemEnchantRate.text = BData.GetString("UI0188") + " : " + (Info.fRateItemUpg[pData.nItemEnchant] * 0.01f).ToString("##0.#%");
             textItemEnchantNum.text += " ▶ +" + (pData.nItemEnchant + 1).ToString();
         }
         
@@ -159,7 +159,7 @@ public class PopupItemEnchant : UIPage
     {
         CC.PlayerEquipData pData = Info.GetPlayerItem(uid);
         // Must stay the same formula as the price shown in RefreshItem.
-        int nEnchantPrice = 50 + (int)pData.nItemLevel * 30 + ((int)pData.nItemLevel * 10 * Info.nLevelItemUpg[(int)pData.nItemEnchant]);
+        int nEnchantPrice = 50 + pData.nItemLevel * 30 + (pData.nItemLevel * 10 * Info.nLevelItemUpg[pData.nItemEnchant]);
         nEnchantPrice = (int)(nEnchantPrice - nEnchantPrice * Info.GetTraitFactor(CC.Trait.eItemUpCost) * 0.01f);
 
         if (PageMain.obj.nGold < nEnchantPrice)
@@ -209,7 +209,7 @@ public class PopupItemEnchant : UIPage
     public void Repair(bool bPaid)
     {
         CC.PlayerEquipData pData = Info.GetPlayerItem(uid);
-        int nPrice = Mathf.RoundToInt(1 + (int)pData.nItemLevel * 0.5f + (int)pData.nItemLevel * 0.1f * nPreEnchant);
+        int nPrice = Mathf.RoundToInt(1 + pData.nItemLevel * 0.5f + pData.nItemLevel * 0.1f * nPreEnchant);
 
         if (bPaid == true && PageMain.obj.nCash < nPrice)
         {
