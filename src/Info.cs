@@ -74,12 +74,11 @@ public class Info : MonoBehaviour
 		// Reading a missing id adds an empty entry to the save, so lookups (including unlock
 		// checks) grow dictUnit. The counting properties only count entries that are owned or at
 		// level 10 or above.
-		var	data	= Info.save;
-		if (!data.dictUnit.ContainsKey (sID))
+		if (!save.dictUnit.ContainsKey (sID))
 		{
-			data.dictUnit.Add (sID, new CC.PlayerUnitData ());
+			save.dictUnit.Add (sID, new CC.PlayerUnitData ());
 		}
-		return	data.dictUnit[sID];
+		return	save.dictUnit[sID];
 	}
 	static public void SetPlayerUnit (short sID, bool bOwn = false, int nLevel = 0)
 	{
@@ -89,16 +88,14 @@ public class Info : MonoBehaviour
 	}
 	static public CC.PlayerEquipData GetPlayerItem (long uid)
 	{
-		var	data	= Info.save;
-		if (!data.dictEquip.ContainsKey (uid))
+		if (!save.dictEquip.ContainsKey (uid))
 		{
 			return	null;
 		}
-		return	data.dictEquip[uid];
+		return	save.dictEquip[uid];
 	}
 	static public void AddPlayerItem (CC.PlayerEquipData data)
 	{
-		var	save	= Info.save;
 		save.dictEquip.Add (data.UID, data);
 	}
 	static public void UpgPlayerItem (short sID)
@@ -106,12 +103,11 @@ public class Info : MonoBehaviour
 	}
 	static public CC.PlayerPetData GetPlayerPet (short sID)
 	{
-		var	data	= Info.save;
-		if (!data.dictPet.ContainsKey (sID))
+		if (!save.dictPet.ContainsKey (sID))
 		{
-			data.dictPet.Add (sID, new CC.PlayerPetData ());
+			save.dictPet.Add (sID, new CC.PlayerPetData ());
 		}
-		return	data.dictPet[sID];
+		return	save.dictPet[sID];
 	}
 	static public void SetPlayerPet (short sID, bool bOwn = false, int nLevel = 0)
 	{
@@ -197,7 +193,6 @@ public class Info : MonoBehaviour
 	/// </summary>
 	static public bool CheckUnlock (CC.Lock eType, int nVal1, int nVal2 = 0)
 	{
-		var	data	= Info.save;
 		switch (eType)
 		{
 		case CC.Lock.eNone:
@@ -219,11 +214,11 @@ public class Info : MonoBehaviour
 		case CC.Lock.eCountAllPet:
 			return	nCountPet >= nVal1;
 		case CC.Lock.eMaxScore:
-			return	data.nMaxScore >= nVal1;
+			return	save.nMaxScore >= nVal1;
 		case CC.Lock.eAccountLv:
 			return	true;
 		case CC.Lock.eStartItem:
-			return	data.nStartItem[nVal1] >= nVal2;
+			return	save.nStartItem[nVal1] >= nVal2;
 		}
 		return	true;
 	}
@@ -404,7 +399,6 @@ public class Info : MonoBehaviour
 	{
 		get
 		{
-			var	save	= Info.save;
 			var	nCount	= 0;
 			var	listData	= new List<CC.PlayerUnitData>(save.dictUnit.Values);
 			for (var i = 0; i < listData.Count; i ++)
@@ -422,7 +416,6 @@ public class Info : MonoBehaviour
 	{
 		get
 		{
-			var	save	= Info.save;
 			return	save.dictEquip.Count;
 		}
 	}
@@ -431,7 +424,6 @@ public class Info : MonoBehaviour
 	{
 		get
 		{
-			var	save	= Info.save;
 			var	nCount	= 0;
 			var	listData	= new List<CC.PlayerUnitData>(save.dictUnit.Values);
 			for (var i = 0; i < listData.Count; i ++)
@@ -449,7 +441,6 @@ public class Info : MonoBehaviour
 	{
 		get
 		{
-			var	save	= Info.save;
 			var	nCount	= 0;
 			var	listData	= new List<CC.PlayerEquipData>(save.dictEquip.Values);
 			for (var i = 0; i < listData.Count; i ++)
@@ -467,7 +458,6 @@ public class Info : MonoBehaviour
 	{
 		get
 		{
-			var	save	= Info.save;
 			var	nCount	= 0;
 			var	listData	= new List<CC.PlayerPetData>(save.dictPet.Values);
 			for (var i = 0; i < listData.Count; i ++)
@@ -485,7 +475,6 @@ public class Info : MonoBehaviour
 	{
 		get
 		{
-			var	save	= Info.save;
 			var	nCount	= 0;
 			var	listData	= new List<CC.PlayerPetData>(save.dictPet.Values);
 			for (var i = 0; i < listData.Count; i ++)
@@ -501,8 +490,7 @@ public class Info : MonoBehaviour
 	
 	static public int CheckLevel ()
 	{
-		var	data	= Info.save;
-		var		nExp = (int)data.nExp;
+		var		nExp = (int)save.nExp;
 		var		nNeed = 0;
 		// Walks the level table, subtracting each level's cost from the total exp. For example,
 		// 200 exp minus 10 (level 1) minus 160 (level 2) leaves 30, which is below 310, so the
@@ -544,7 +532,6 @@ public class Info : MonoBehaviour
 	{
 		get
 		{
-			var	save	= Info.save;
 			// Must stay in step with nRandBoost, which maps the same index to the boost amount.
 			var	nType	= save.nStartItem[8];		// 8 : Boost Type
 			switch (nType)
@@ -573,7 +560,6 @@ public class Info : MonoBehaviour
 	{
 		get
 		{
-			var	save	= Info.save;
 			var	nType	= save.nStartItem[8];		// 8 : Boost Type
 			switch (nType)
 			{
@@ -632,37 +618,31 @@ public class Info : MonoBehaviour
 	}
 	static public void AddBoostSet (int nNum)
 	{
-		var	data	= Info.save;
 		// Adds the same count to five fixed start-item slots at once.
-		data.nStartItem[5] += nNum;
-		data.nStartItem[4] += nNum;
-		data.nStartItem[3] += nNum;
-		data.nStartItem[7] += nNum;
-		data.nStartItem[6] += nNum;
+		save.nStartItem[5] += nNum;
+		save.nStartItem[4] += nNum;
+		save.nStartItem[3] += nNum;
+		save.nStartItem[7] += nNum;
+		save.nStartItem[6] += nNum;
 	}
 	static public short GetDailyIndex (int nSlot)
 	{
-		var	save	= Info.save;
 		return	save.sDailyID[nSlot];
 	}
 	static public int GetDailyProg (int nSlot)
 	{
-		var	save	= Info.save;
 		return	save.nDailyProg[nSlot];
 	}
 	static public int GetDailyNum (int nSlot)
 	{
-		var	save	= Info.save;
 		return	save.nDailyGoal[nSlot];
 	}
 	static public int GetDailyReward (int nSlot)
 	{
-		var	save	= Info.save;
 		return	save.nDailyReward[nSlot];
 	}
 	static public bool GetDailyComplete (int nSlot)
 	{
-		var	save	= Info.save;
 		return	save.bDailyComplete[nSlot];
 	}
 	/// <summary>
@@ -870,7 +850,6 @@ public class Info : MonoBehaviour
 	}
 	static public int 		GetTrait (CC.Trait eID)
 	{
-		var	save	= Info.save;
 		if (!save.dictTrait.ContainsKey (eID))
 		{
 			save.dictTrait.Add (eID, 0);
@@ -987,7 +966,6 @@ public class Info : MonoBehaviour
 	}
 	static public CC.PlayerEquipData CreateRandomItem (int nLevel, byte byGrade)
 	{
-		var	save	= Info.save;
 		var	eq	= new CC.PlayerEquipData ();
 		// Pre-increment means the counter stored in the save always holds the last UID handed out.
 		eq.UID = ++ save.ItemUID;
@@ -1051,7 +1029,6 @@ public class Info : MonoBehaviour
 	/// </summary>
 	static public string[]		GetEquipDiffDesc (CC.PlayerEquipData data, bool bMain = false)
 	{
-		var	save	= Info.save;
 		var	dataE	= BData.GetEquip (data.sID);
 		var	dataEquip	= GetPlayerItem (save.nEquipItem[(int)dataE.eType]);
 		var	bEmpty	= save.nEquipItem[(int)dataE.eType] == -1;
@@ -1112,7 +1089,6 @@ public class Info : MonoBehaviour
 		var	strMain = new string[]{"", "", ""};
 		string	strCol	= "";
 		string	strColP	= "";
-		string	strBef	= "";
 		string	strAft	= "";
 		string	strSuf	= "";
 		for (var i = 0; i < list.Count; i ++)
@@ -1163,10 +1139,8 @@ public class Info : MonoBehaviour
 			}
 			else
 			{
-				strBef = strMain[0];
-				strMain[0] = strBef + strCol + "◈" + GetStatName (list[i]) + strColP;
-				strBef = strMain[1];
-				strMain[1] = strBef + strCol + fCur.ToString ("####0.#") + strSuf +
+				strMain[0] += strCol + "◈" + GetStatName (list[i]) + strColP;
+				strMain[1] += strCol + fCur.ToString ("####0.#") + strSuf +
 					(bEmpty ? "" : (i == 0 && bMain) ? "" : strDiff) +
 					strColP
 					;
