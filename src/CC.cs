@@ -14,7 +14,7 @@ public class CC
 	public enum Ads			{ eNone, eRepairItem, eDailyRefresh, eRefreshChest, eDoubleGold }
 	public enum PatternType	{ eProjectile, eCounter }
 	public enum Adj			{ eMiss, eBad, eGood, eCool, ePerfect }
-	// Indices agree with Info.bStatPer and Player's raw fStat indices (12 HP, 14 crit, 16 miss guard, 19 heal).
+	// Indices agree with Info.bStatPer.
 	public enum Stat
 	{
 		eNone = -1,

@@ -60,7 +60,7 @@ public class Info : MonoBehaviour
 		if (eItem == CC.StartItem.eRandom)
 		{
 			// The integer Range excludes its maximum, so this rolls 1..8. That matches the eight
-			// boost cases read from index 8 by eRandBoost and nRandBoost.
+			// boost cases read from this slot by eRandBoost and nRandBoost.
 			save.nStartItem[(int)eItem] = Random.Range (1, 9);
 		}
 		else
@@ -533,7 +533,7 @@ public class Info : MonoBehaviour
 		get
 		{
 			// Must stay in step with nRandBoost, which maps the same index to the boost amount.
-			var	nType	= save.nStartItem[8];		// 8 : Boost Type
+			var	nType	= save.nStartItem[(int)CC.StartItem.eRandom];		// Boost Type
 			switch (nType)
 			{
 			case 1:
@@ -560,7 +560,7 @@ public class Info : MonoBehaviour
 	{
 		get
 		{
-			var	nType	= save.nStartItem[8];		// 8 : Boost Type
+			var	nType	= save.nStartItem[(int)CC.StartItem.eRandom];		// Boost Type
 			switch (nType)
 			{
 			case 1:		// Heal
@@ -619,11 +619,11 @@ public class Info : MonoBehaviour
 	static public void AddBoostSet (int nNum)
 	{
 		// Adds the same count to five fixed start-item slots at once.
-		save.nStartItem[5] += nNum;
-		save.nStartItem[4] += nNum;
-		save.nStartItem[3] += nNum;
-		save.nStartItem[7] += nNum;
-		save.nStartItem[6] += nNum;
+		save.nStartItem[(int)CC.StartItem.eExpDouble] += nNum;
+		save.nStartItem[(int)CC.StartItem.eItemDuration] += nNum;
+		save.nStartItem[(int)CC.StartItem.eMoreHealth] += nNum;
+		save.nStartItem[(int)CC.StartItem.eRevive] += nNum;
+		save.nStartItem[(int)CC.StartItem.eStartCharge] += nNum;
 	}
 	static public short GetDailyIndex (int nSlot)
 	{

@@ -86,25 +86,25 @@ public class Player : Unit
 		
 		// Used only in manual play; the 30 extra max HP is kept in fTempHP so the health bar draws
 		// it as a separate segment.
-		if ( Info.bAutoPlay == false && Info.save.nStartItem[3] > 0 )
+		if ( Info.bAutoPlay == false && Info.save.nStartItem[(int)CC.StartItem.eMoreHealth] > 0 )
 		{
-			Info.save.nStartItem[3]--;
+			Info.save.nStartItem[(int)CC.StartItem.eMoreHealth]--;
 			
-			fStat[12]		+= 30f;
+			fStat[(int)CC.Stat.eBHP]		+= 30f;
 			fTempHP			= 30f;
 		}
 
 		// Trait bonuses apply only when the current hero is not the one granting them.
 		if ( sID != 1 && Info.GetTrait( CC.Trait.eRangers ) > 0 )
-			fStat[16]   += Info.GetUnitPower1( 1 ) * 0.2f;
+			fStat[(int)CC.Stat.eBMisFeRe]   += Info.GetUnitPower1( 1 ) * 0.2f;
 		
 		if ( sID != 2 && Info.GetPlayerUnit( 2 ).bOwn && Info.GetTrait( CC.Trait.eRangers ) > 0 )
-			fStat[14]	+= Info.GetUnitPower1( 2 ) * 0.2f;
+			fStat[(int)CC.Stat.eBCrRate]	+= Info.GetUnitPower1( 2 ) * 0.2f;
 
 		if ( sID != 7 && Info.GetPlayerUnit( 7 ).bOwn && Info.GetTrait( CC.Trait.eRangers ) > 0 )
-			fStat[19]   += 10;
+			fStat[(int)CC.Stat.eHeal]   += 10;
 				
-		fHP				= fMaxHP			= fStat[12];
+		fHP				= fMaxHP			= fStat[(int)CC.Stat.eBHP];
 		
 		// Truncated: fTurn 5, fTurnGrow 0.5 and level 3 give 6.
 		nSkillDuration      = ( int )(dataUnit.fTurn + dataUnit.fTurnGrow * nLevel );
